@@ -1,0 +1,272 @@
+ using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Configuration;
+
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using System.Windows.Threading;
+using Rallerix.SupportDLL.Controls;
+using Rallerix.SupportDLL.Helpers;
+using Zeppelin.Dds;
+using Zeppelin.Resources;
+using ZeppelinAudio;
+
+
+// ReSharper disable CheckNamespace
+namespace Zeppelin.Pages // ReSharper restore CheckNamespace
+{
+    public partial class Recover2 : Page
+    {
+        public Recover2()
+        {
+            InitializeComponent();
+            RecoveryLogger.Log(MainResource.Recover2, "");
+        }
+
+
+
+
+        private void ButtonBack_Click(object sender, RoutedEventArgs e)
+        {
+            ((App)Application.Current).ShowAppCancelMessage();
+        }
+
+
+        private void ButtonNext_Click(object sender, RoutedEventArgs e)
+        {
+            NavigationService.Source = new Uri("Pages\\Recover3.xaml", UriKind.Relative);
+        }
+		
+		
+        /// <summary>
+        /// Asks the flasher to dump the controller and parses a version from the raw bytes. Returns
+        /// an empty string if anything throws.
+        /// </summary>
+        private string GetInfo()
+        {
+            try
+            {
+                Process proc = new Process();
+                Logger.Log("Attempting to get bootloader-version");
+                proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                proc.StartInfo.UseShellExecute = false;
+                proc.StartInfo.CreateNoWindow = true;
+                proc.StartInfo.RedirectStandardOutput = true;
+                proc.StartInfo.RedirectStandardError = true;
+                proc.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc.StartInfo.Arguments = "ZeppelinAir dump";
+                proc.Start();
+
+                List<byte> arr = new List<byte>();
+
+                // Reads the raw base stream so the dump is not decoded as text.
+                using (BinaryReader sr = new BinaryReader(proc.StandardOutput.BaseStream))
+                {
+                    try
+                    {
+                        // ReadByte throws at the end of the stream; the empty catch below is what
+                        // ends this loop.
+                        while (true)
+                        {
+                            arr.Add(sr.ReadByte());
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+
+                // Error output is read only after standard output has been fully drained.
+                string err = proc.StandardError.ReadToEnd();
+                proc.WaitForExit();
+                string version = McuFile.Create(arr).Version;
+                Logger.Log("Version - " + version);
+                Logger.Log("Errors - " + err);
+                return version;
+            }
+            catch (Exception e)
+            {
+                Logger.Log("an exception occurred during GetInfo: " + e.Message);
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Runs on the BackgroundWorker thread. It reads the version first, then runs erase,
+        /// WipeMcu and start in that order. A nonzero exit code or an exception at any step
+        /// navigates to Error1 and stops.
+        /// </summary>
+        private void Wipe()
+        {
+            // Read before the erase, and logged even when empty.
+            var res = GetInfo();
+
+            RecoveryLogger.Log("Recovered MCU firmware version:", res);
+
+            try
+            {
+                Process proc = new Process();
+                Logger.Log("Starting Wipe Step 1");
+                proc.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                proc.StartInfo.UseShellExecute = false;
+                proc.StartInfo.CreateNoWindow = true;
+                proc.StartInfo.RedirectStandardOutput = true;
+                proc.StartInfo.RedirectStandardError = true;
+                proc.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc.StartInfo.Arguments = "ZeppelinAir erase";
+                proc.Start();
+
+                string output = proc.StandardOutput.ReadToEnd();
+                string err = proc.StandardError.ReadToEnd();
+                proc.WaitForExit();
+                Logger.Log("Output - " + output);
+                Logger.Log("Errors - " + err);
+
+                if (proc.ExitCode != 0)
+                {
+                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        try
+                        {
+                            NavigationService.Source = new Uri("Pages\\Error1.xaml", UriKind.Relative);
+                        }
+                        catch { }
+                    }));
+                    return;
+                }
+                else
+                {
+                    pbErase.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        pbErase.Value = pbErase.Value + 1;
+                    }));
+                }
+				
+
+				Process proc0 = new Process();
+                Logger.Log("Starting Wipe Step 2");
+
+                proc0.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                proc0.StartInfo.UseShellExecute = false;
+                proc0.StartInfo.CreateNoWindow = true;
+                proc0.StartInfo.RedirectStandardOutput = true;
+                proc0.StartInfo.RedirectStandardError = true;
+                proc0.StartInfo.FileName = "binn\\DFUFlasher.exe";
+				
+				// AppSettings yields null when the WipeMcu key is absent.
+				string bootloader = ConfigurationManager.AppSettings["WipeMcu"];
+                proc0.StartInfo.Arguments = bootloader;
+				proc0.Start();
+                string output0 = proc0.StandardOutput.ReadToEnd();
+                string err0 = proc0.StandardError.ReadToEnd();
+                proc0.WaitForExit();
+                Logger.Log("Output - " + output0);
+                Logger.Log("Errors - " + err0);
+
+                if (proc0.ExitCode != 0)
+                {
+                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        try
+                        {
+                            NavigationService.Source = new Uri("Pages\\Error1.xaml", UriKind.Relative);
+                        }
+                        catch { }
+                    }));
+                    return;
+                }
+                else
+                {
+                    pbErase.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        pbErase.Value = pbErase.Value + 1;
+                    }));
+                }
+
+                //DFUFlasher ZeppelinAir start
+                Process proc2 = new Process();
+                Logger.Log("Starting Wipe Step 3");
+
+                proc2.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                proc2.StartInfo.UseShellExecute = false;
+                proc2.StartInfo.CreateNoWindow = true;
+                proc2.StartInfo.RedirectStandardOutput = true;
+                proc2.StartInfo.RedirectStandardError = true;
+                proc2.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc2.StartInfo.Arguments = "ZeppelinAir start";
+                proc2.Start();
+                string output2 = proc2.StandardOutput.ReadToEnd();
+                string err2 = proc2.StandardError.ReadToEnd();
+                proc2.WaitForExit();
+                Logger.Log("Output - " + output2);
+                Logger.Log("Errors - " + err2);
+
+                if (proc2.ExitCode != 0)
+                {
+                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        try
+                        {
+                            NavigationService.Source = new Uri("Pages\\Error1.xaml", UriKind.Relative);
+                        }
+                        catch { }
+                    }));
+                    return;
+                }
+
+                // This third increment happens only once all three steps have passed.
+                pbErase.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    pbErase.Value = pbErase.Value + 1;
+                }));
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("an exception occurred during Erase: " + ex.Message);
+                Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    try
+                    {
+                        NavigationService.Source = new Uri("Pages\\Error1.xaml", UriKind.Relative);
+                    }
+                    catch { }
+                }));
+            }
+        }
+		
+		
+		/// <summary>
+		/// Starts the wipe when the page loads. The page has no buttons and moves on by itself.
+		/// </summary>
+		private void Page_Loaded(object sender, RoutedEventArgs e)
+		{
+			BackgroundWorker bw = new BackgroundWorker();
+
+			bw.DoWork += new DoWorkEventHandler(bw_DoWork);
+			bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bw_RunWorkerCompleted);
+			bw.RunWorkerAsync();
+		}
+
+		/// <summary>
+		/// Runs on the UI thread after Wipe returns, whatever its outcome. Navigation is skipped
+		/// when the page is no longer hosted.
+		/// </summary>
+		void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+		{
+			if (NavigationService != null)
+			{
+				NavigationService.Source = new Uri("Pages\\Recover3.xaml", UriKind.Relative);
+			}
+		}
+
+		void bw_DoWork(object sender, DoWorkEventArgs e)
+		{
+			Wipe();
+		}
+    }
+}
