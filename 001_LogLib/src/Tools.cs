@@ -83,7 +83,8 @@ namespace LogLib
                     }
                 }
             }
-            return Encoding.UTF8;
+            //a multi-byte UTF-8 char cut short at the end is not UTF-8 either
+            return expectedBytes > 0 ? Encoding.GetEncoding("Windows-1252") : Encoding.UTF8;
         }
 
         public static bool IsFileOpen(string filePath)
