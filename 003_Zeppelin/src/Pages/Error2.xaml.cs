@@ -14,7 +14,7 @@ namespace Zeppelin.Pages
         public Error2()
         {
             InitializeComponent();
-            Dds.RecoveryLogger.Log(Zeppelin.Resources.MainResource.Complete);
+            Dds.RecoveryLogger.Log(Zeppelin.Resources.MainResource.Error2);
         }
 
         private void ButtonBack_Click(object sender, RoutedEventArgs e)

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Rallerix.SupportDLL;
 using Zeppelin.Dds;
 using Zeppelin.Resources;
-using Zeppelin.Windows;
 using Application = System.Windows.Application;
 
 

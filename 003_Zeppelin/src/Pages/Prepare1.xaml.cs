@@ -2,7 +2,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using Rallerix.SupportDLL.Helpers;
 using Zeppelin.Dds;
 using Zeppelin.Resources;
 using Application = System.Windows.Application;

@@ -7,10 +7,8 @@ using System.Windows.Navigation;
 using Zeppelin.Resources;
 
 using Application = System.Windows.Application;
-using Rallerix.SupportDLL.Helpers;
 using LogLib;
 using Zeppelin.Dds;
-using Zeppelin.Enums;
 
 // ReSharper disable CheckNamespace
 namespace Zeppelin.Pages // ReSharper restore CheckNamespace

@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Threading;
-using Rallerix.SupportDLL.Controls;
-using Rallerix.SupportDLL.Helpers;
 using Zeppelin.Dds;
 using Zeppelin.Resources;
-using ZeppelinAudio;
 
 
 // ReSharper disable CheckNamespace

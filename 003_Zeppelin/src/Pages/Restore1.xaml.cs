@@ -4,11 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 
-using Rallerix.SupportDLL.Helpers;
 using LogLib;
 using Zeppelin.Dds;
 using Zeppelin.Resources;
-using ZeppelinAudio;
 using Application = System.Windows.Application;
 
 // ReSharper disable CheckNamespace

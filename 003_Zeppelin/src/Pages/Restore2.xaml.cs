@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
-using Rallerix.SupportDLL.Controls;
 using Zeppelin.Dds;
 using Timer = System.Timers.Timer;
 using Zeppelin.Resources;
