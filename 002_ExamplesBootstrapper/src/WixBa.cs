@@ -1,3 +1,5 @@
+[assembly: Microsoft.Tools.WindowsInstallerXml.Bootstrapper.BootstrapperApplication(typeof(Examples.Bootstrapper.WixBa))]
+
 namespace Examples.Bootstrapper
 {
     using System.Threading;
