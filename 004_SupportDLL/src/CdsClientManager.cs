@@ -54,7 +54,6 @@ namespace Rallerix.SupportDLL
         /// </summary>
         public void Start()
         {
-            Stop();
             _postTimer = new Timer(state => PostStoredRows(), null, 0, PostIntervalMilliseconds);
         }
 

@@ -51,10 +51,6 @@ namespace AppLimit.NetSparkle
         /// </summary>
         public void UpdateSystemProfileInformation(NetSparkleConfiguration config)
         {
-            if (SystemProfileUrl == null)
-            {
-                return;
-            }
             var profileUrl = string.Format(CultureInfo.InvariantCulture, "{0}{1}appName={2}&appVersion={3}&osVersion={4}",
                 SystemProfileUrl.AbsoluteUri, SystemProfileUrl.Query.Length == 0 ? "?" : "&", Uri.EscapeDataString(config.ApplicationName),
                 config.InstalledVersion, Uri.EscapeDataString(Environment.OSVersion.VersionString));
@@ -75,8 +71,8 @@ namespace AppLimit.NetSparkle
         }
 
         /// <summary>
-        /// Checks the appcast in the background and shows the update message when a newer version
-        /// is there.
+        /// Checks the appcast once in the background and shows the update message when a newer
+        /// version is there.
         /// </summary>
         public void StartLoop(bool doInitialCheck, bool forceInitialCheck)
         {
@@ -86,10 +82,17 @@ namespace AppLimit.NetSparkle
             }
             ThreadPool.QueueUserWorkItem(state =>
             {
-                NetSparkleAppCastItem item;
-                if (IsUpdateRequired(Config, out item, forceInitialCheck))
+                try
                 {
-                    ShowUpdateNeededUI(item);
+                    NetSparkleAppCastItem item;
+                    if (IsUpdateRequired(Config, out item, forceInitialCheck))
+                    {
+                        ShowUpdateNeededUI(item);
+                    }
+                }
+                catch (Exception)
+                {
+                    // a broken appcast is read again at the next start
                 }
             });
         }
@@ -97,15 +100,12 @@ namespace AppLimit.NetSparkle
         /// <summary>
         /// Downloads the appcast and sets <paramref name="item" /> to its newest item. Returns true
         /// when that item is newer than the installed version. A failed download sets
-        /// NoInternetFound and ErrorCode and returns false.
+        /// NoInternetFound and ErrorCode and returns false. The stand-in checks whatever
+        /// <paramref name="forceCheck" /> says.
         /// </summary>
         public bool IsUpdateRequired(NetSparkleConfiguration config, out NetSparkleAppCastItem item, bool forceCheck)
         {
             item = new NetSparkleAppCastItem();
-            if (!forceCheck && !config.CheckForUpdate)
-            {
-                return false;
-            }
             string appcast;
             try
             {
