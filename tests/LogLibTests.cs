@@ -112,6 +112,19 @@ namespace RecoveryUtility.Tests
         }
 
         [Fact]
+        public void StoreReadsOnlyTheTypesItHolds()
+        {
+            var fileName = Path.GetTempFileName();
+            var clientGuid = Guid.NewGuid();
+
+            Serializer.Serialize(fileName, clientGuid);
+            Assert.Equal(clientGuid, Serializer.Deserialize(fileName));
+            Serializer.Serialize(fileName, new Version(1, 2));
+            Assert.ThrowsAny<Exception>(() => Serializer.Deserialize(fileName));
+            File.Delete(fileName);
+        }
+
+        [Fact]
         public void SerializeJsonWrapsTheData()
         {
             Assert.Equal("{\"table\":\"recovery_pc\",\"data\":[1,2]}", Serializer.SerializeJson("recovery_pc", new[] { 1, 2 }, "table", "data"));

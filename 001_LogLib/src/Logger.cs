@@ -43,7 +43,8 @@ namespace LogLib
         {
             LockLogFile = new object();
             LockFirmwareLogFile = new object();
-            var processName = (Assembly.GetEntryAssembly()).GetName().Name;
+            var entryAssembly = Assembly.GetEntryAssembly();
+            var processName = entryAssembly != null ? entryAssembly.GetName().Name : Process.GetCurrentProcess().ProcessName;
             var dateString = DateTime.Now.ToString("yyyy-MM-dd_HH-mm");
             LogFileName = Path.Combine(Path.GetTempPath(), string.Format("{0}_{1}.log", processName, dateString));
             LogFirmwareFileName = Path.Combine(Path.GetTempPath(), string.Format("{0}_firmware_{1}.log", processName, dateString));

@@ -89,6 +89,7 @@ namespace LogLib
                             default:
                                 if (osInfoVersion.Minor > 3)
                                 {
+                                    versionNumber = osInfoVersion.ToString(2);
                                     AboveWin8 = true;
                                 }
                                 break;

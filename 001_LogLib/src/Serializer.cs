@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -26,8 +28,9 @@ namespace LogLib
         
         /// <summary>
         /// Instance of <see cref="BinaryFormatter"/> this class uses for serialization/deserialization.
+        /// It rebuilds only the types the store holds.
         /// </summary>
-        private static readonly BinaryFormatter BinaryFormatter = new BinaryFormatter();
+        private static readonly BinaryFormatter BinaryFormatter = new BinaryFormatter { Binder = new StoredTypeBinder() };
 
         #endregion
         #region Methods
@@ -81,6 +84,22 @@ namespace LogLib
             return result;
         }
         #endregion
+
+        /// <summary>
+        ///     Refuses every type but the text and ids the store holds, so a changed file rebuilds no other object.
+        /// </summary>
+        private sealed class StoredTypeBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType(typeName + ", " + assemblyName);
+                if (type != typeof(string) && type != typeof(Guid))
+                {
+                    throw new SerializationException("Serializer:: type not allowed in the store: " + typeName);
+                }
+                return type;
+            }
+        }
 
         public static string SerializeJson(string tableName, object inputData, string firstArg, string secondArg)
         {

@@ -17,6 +17,7 @@ namespace LogLib
             if (string.IsNullOrEmpty(value))
             {
                 Logger.LogErrorMessage("Tools::StringToByteArray:: String is null or empty");
+                return new byte[0];
             }
             value = value.Replace(" ", "").Replace("-", "");
             if (value.Length % 2 == 1)
@@ -77,6 +78,11 @@ namespace LogLib
                         //3 byte UTF-8 char
                         expectedBytes = 2;
                     }
+                    else if (chars[i] == 'F' && chars[i + 1] >= '0' && chars[i + 1] <= '4')
+                    {
+                        //4 byte UTF-8 char
+                        expectedBytes = 3;
+                    }
                     else
                     {
                         return Encoding.GetEncoding("Windows-1252");
@@ -96,6 +102,11 @@ namespace LogLib
                     return false;
                 }
                 using (var fs = new FileStream(filePath, FileMode.Open)) { }
+            }
+            catch (UnauthorizedAccessException)
+            {
+                //read-only or no write rights: not held by another process
+                return false;
             }
             catch
             {
