@@ -270,8 +270,8 @@ namespace Zeppelin
 		private const Int32 MF_BYPOSITION = 0x400;
 
 		/// <summary>
-		/// Runs on a pool thread. Any exception is reported as no update needed, with form as last
-		/// assigned.
+		/// Runs on a pool thread. Any exception is reported as the update server not being reached,
+		/// never as up to date.
 		/// </summary>
 		private void ManualCheckForUpdateAsync(object pass)
 		{
@@ -289,7 +289,7 @@ namespace Zeppelin
 			}
 			catch (Exception ex)
 			{
-				// ignore error
+				form.NoInternetFound = true;
 			}
 
 			// Always reports back, even after a failure, so _ableToOpenWindow gets reset.

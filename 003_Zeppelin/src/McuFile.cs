@@ -80,13 +80,13 @@ namespace Zeppelin
 		public String GetVersionString(Int32 address)
 		{
 			String returnString = String.Empty;
-			// Reads exactly 8 bytes, each from 0x30-0x3F, '.' or space, for example "1.23 456".
+			// Reads exactly 8 bytes, each a digit 0x30-0x39, '.' or space, for example "1.23 456".
 			// Any other byte rejects the window. Needs address >= 0 and address + 8 <=
 			// FileBytes.Count, or the indexer throws.
 			for (int charOffset = 0; charOffset < 8; charOffset++)
 			{
 				byte charByte = FileBytes[address + charOffset];
-				if (charByte >= 0x30 && charByte < 0x40)
+				if (charByte >= 0x30 && charByte < 0x3A)
 				{
 					int charValue = (charByte - 0x30);
 					returnString = returnString + charValue.ToString("0");

@@ -19,6 +19,9 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
 {
     public partial class Recover2 : Page
     {
+        // Set by Wipe only once all three steps have passed.
+        private bool _wipePassed;
+
         public Recover2()
         {
             InitializeComponent();
@@ -55,9 +58,11 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 proc.StartInfo.CreateNoWindow = true;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.RedirectStandardError = true;
-                proc.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc.StartInfo.FileName = Path.Combine(proc.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc.StartInfo.Arguments = "ZeppelinAir dump";
                 proc.Start();
+                // Error output is read alongside, so a full error pipe cannot stall the dump.
+                var errTask = proc.StandardError.ReadToEndAsync();
 
                 List<byte> arr = new List<byte>();
 
@@ -78,8 +83,7 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                     }
                 }
 
-                // Error output is read only after standard output has been fully drained.
-                string err = proc.StandardError.ReadToEnd();
+                string err = errTask.Result;
                 proc.WaitForExit();
                 string version = McuFile.Create(arr).Version;
                 Logger.Log("Version - " + version);
@@ -114,12 +118,14 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 proc.StartInfo.CreateNoWindow = true;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.RedirectStandardError = true;
-                proc.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc.StartInfo.FileName = Path.Combine(proc.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc.StartInfo.Arguments = "ZeppelinAir erase";
                 proc.Start();
+                // Error output is read alongside, so a full error pipe cannot stall the flasher.
+                var errTask = proc.StandardError.ReadToEndAsync();
 
                 string output = proc.StandardOutput.ReadToEnd();
-                string err = proc.StandardError.ReadToEnd();
+                string err = errTask.Result;
                 proc.WaitForExit();
                 Logger.Log("Output - " + output);
                 Logger.Log("Errors - " + err);
@@ -153,14 +159,16 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 proc0.StartInfo.CreateNoWindow = true;
                 proc0.StartInfo.RedirectStandardOutput = true;
                 proc0.StartInfo.RedirectStandardError = true;
-                proc0.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc0.StartInfo.FileName = Path.Combine(proc0.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
 				
 				// AppSettings yields null when the WipeMcu key is absent.
 				string bootloader = ConfigurationManager.AppSettings["WipeMcu"];
                 proc0.StartInfo.Arguments = bootloader;
 				proc0.Start();
+				// Error output is read alongside, so a full error pipe cannot stall the flasher.
+				var errTask0 = proc0.StandardError.ReadToEndAsync();
                 string output0 = proc0.StandardOutput.ReadToEnd();
-                string err0 = proc0.StandardError.ReadToEnd();
+                string err0 = errTask0.Result;
                 proc0.WaitForExit();
                 Logger.Log("Output - " + output0);
                 Logger.Log("Errors - " + err0);
@@ -194,11 +202,13 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 proc2.StartInfo.CreateNoWindow = true;
                 proc2.StartInfo.RedirectStandardOutput = true;
                 proc2.StartInfo.RedirectStandardError = true;
-                proc2.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc2.StartInfo.FileName = Path.Combine(proc2.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc2.StartInfo.Arguments = "ZeppelinAir start";
                 proc2.Start();
+                // Error output is read alongside, so a full error pipe cannot stall the flasher.
+                var errTask2 = proc2.StandardError.ReadToEndAsync();
                 string output2 = proc2.StandardOutput.ReadToEnd();
-                string err2 = proc2.StandardError.ReadToEnd();
+                string err2 = errTask2.Result;
                 proc2.WaitForExit();
                 Logger.Log("Output - " + output2);
                 Logger.Log("Errors - " + err2);
@@ -221,6 +231,7 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 {
                     pbErase.Value = pbErase.Value + 1;
                 }));
+                _wipePassed = true;
             }
             catch (Exception ex)
             {
@@ -250,12 +261,13 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
 		}
 
 		/// <summary>
-		/// Runs on the UI thread after Wipe returns, whatever its outcome. Navigation is skipped
-		/// when the page is no longer hosted.
+		/// Runs on the UI thread after Wipe returns. It moves on only when the wipe passed, as Wipe
+		/// has already sent a failure to Error1. Navigation is skipped when the page is no longer
+		/// hosted.
 		/// </summary>
 		void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (NavigationService != null)
+			if (NavigationService != null && _wipePassed)
 			{
 				NavigationService.Source = new Uri("Pages\\Recover3.xaml", UriKind.Relative);
 			}

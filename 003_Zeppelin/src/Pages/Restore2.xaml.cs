@@ -20,6 +20,9 @@ namespace Zeppelin.Pages
         /// </summary>
         private Timer waitTimer = new Timer(30000);
 
+        // Set by Restore only once all four steps have passed.
+        private bool _restorePassed;
+
         public Restore2()
         {
             InitializeComponent();
@@ -58,12 +61,14 @@ namespace Zeppelin.Pages
                 proc.StartInfo.CreateNoWindow = true;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.RedirectStandardError = true;
-                proc.StartInfo.FileName = "binn\\dfuFlasher.exe";
+                proc.StartInfo.FileName = Path.Combine(proc.StartInfo.WorkingDirectory, "binn\\dfuFlasher.exe");
                 proc.StartInfo.Arguments = "ZeppelinAir erase";
                 proc.Start();
+                // Error output is read alongside, so a full error pipe cannot stall the flasher.
+                var errTask = proc.StandardError.ReadToEndAsync();
 
                 string output = proc.StandardOutput.ReadToEnd();
-                string err = proc.StandardError.ReadToEnd();
+                string err = errTask.Result;
                 proc.WaitForExit();
                 Logger.Log("Output - " + output);
                 Logger.Log("Errors - " + err);
@@ -100,15 +105,17 @@ namespace Zeppelin.Pages
                 proc1.StartInfo.CreateNoWindow = true;
                 proc1.StartInfo.RedirectStandardOutput = true;
                 proc1.StartInfo.RedirectStandardError = true;
-                proc1.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc1.StartInfo.FileName = Path.Combine(proc1.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
 				
 				// AppSettings yields null when the key is absent; the error log below prints
 				// "Null" in that case.
 				string blackbox = ConfigurationManager.AppSettings["RecoverMcu"];
 				proc1.StartInfo.Arguments = blackbox;
 				proc1.Start();
+				// Error output is read alongside, so a full error pipe cannot stall the flasher.
+				var errTask1 = proc1.StandardError.ReadToEndAsync();
 				string output1 = proc1.StandardOutput.ReadToEnd();
-				string err1 = proc1.StandardError.ReadToEnd();
+				string err1 = errTask1.Result;
 				proc1.WaitForExit();
 				Logger.Log("Output - " + output1);
 				Logger.Log("Errors - " + err1);
@@ -139,11 +146,13 @@ namespace Zeppelin.Pages
                 proc1a.StartInfo.CreateNoWindow = true;
                 proc1a.StartInfo.RedirectStandardOutput = true;
                 proc1a.StartInfo.RedirectStandardError = true;
-                proc1a.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc1a.StartInfo.FileName = Path.Combine(proc1a.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
 				
 				string bcu = ConfigurationManager.AppSettings["RecoverBcu"];
                 proc1a.StartInfo.Arguments = bcu;
 				proc1a.Start();
+				// Error output is read alongside, so a full error pipe cannot stall the flasher.
+				var errTask1a = proc1a.StandardError.ReadToEndAsync();
 				
 				// Subscribed only for this step and removed afterwards. The new delegate in the
 				// removal compares equal to this one because it names the same method on the same
@@ -155,7 +164,7 @@ namespace Zeppelin.Pages
 				waitTimer.Start();
 
 				string output1a = proc1a.StandardOutput.ReadToEnd();
-				string err1a = proc1a.StandardError.ReadToEnd();
+				string err1a = errTask1a.Result;
 				proc1a.WaitForExit();
 				waitTimer.Stop();
 				waitTimer.Elapsed -= new System.Timers.ElapsedEventHandler(waitTimer_Elapsed);
@@ -192,11 +201,13 @@ namespace Zeppelin.Pages
                 proc2.StartInfo.CreateNoWindow = true;
                 proc2.StartInfo.RedirectStandardOutput = true;
                 proc2.StartInfo.RedirectStandardError = true;
-                proc2.StartInfo.FileName = "binn\\DFUFlasher.exe";
+                proc2.StartInfo.FileName = Path.Combine(proc2.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc2.StartInfo.Arguments = "ZeppelinAir start";
                 proc2.Start();
+                // Error output is read alongside, so a full error pipe cannot stall the flasher.
+                var errTask2 = proc2.StandardError.ReadToEndAsync();
                 string output2 = proc2.StandardOutput.ReadToEnd();
-                string err2 = proc2.StandardError.ReadToEnd();
+                string err2 = errTask2.Result;
                 proc2.WaitForExit();
                 Logger.Log("Output - " + output2);
                 Logger.Log("Errors - " + err2);
@@ -225,6 +236,7 @@ namespace Zeppelin.Pages
                     // reached.
                     pbRestore.Value = 12;
                 }));
+                _restorePassed = true;
             }
             catch (Exception ex)
             {
@@ -255,12 +267,13 @@ namespace Zeppelin.Pages
 
 		/// <summary>
 		/// Runs on the UI thread after Restore returns, whatever the outcome, because Restore
-		/// catches every exception. The null check skips navigation once the page is no longer
-		/// hosted.
+		/// catches every exception. It moves on only when the restore passed, as Restore has
+		/// already sent a failure to Error2. The null check skips navigation once the page is no
+		/// longer hosted.
 		/// </summary>
 		void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (NavigationService != null)
+			if (NavigationService != null && _restorePassed)
 			{
 				NavigationService.Source = new Uri("Pages\\Restore3.xaml", UriKind.Relative);
 			}
