@@ -578,9 +578,9 @@ namespace Examples.Bootstrapper
                     MainBodyText = MainResource.PCI_008_01;
                 }
             }
-            // Silent runs and command-line installs close on completion; after a failure only the
-            // Option.Install case still exits.
-            if (Silent == Visibility.Hidden || Option.Install)
+            // Silent runs and command-line installs close on success; after a failure the window
+            // stays so the code is seen.
+            if (StatusCode == 0 && (Silent == Visibility.Hidden || Option.Install))
                 ExitExecute();
         }
 
@@ -682,9 +682,13 @@ namespace Examples.Bootstrapper
 
         private void OnPlanComplete(object sender, PlanCompleteEventArgs e)
         {
-            // Negative status is an HRESULT failure; no apply is started and the window stays in
-            // its busy state.
-            if (e.Status < 0) return;
+            // Negative status is an HRESULT failure; no apply is started and the failure is shown
+            // as a failed apply's would be.
+            if (e.Status < 0)
+            {
+                OnApplyComplete(sender, new ApplyCompleteEventArgs(e.Status, ApplyRestart.None));
+                return;
+            }
             Bootstrapper.Engine.Apply(IntPtr.Zero);
         }
 
@@ -767,7 +771,7 @@ namespace Examples.Bootstrapper
             var cmdLine = new Hashtable();
             foreach (var arg in args)
             {
-                var newArg = arg.ToLower().Replace("/", "");
+                var newArg = arg.ToLowerInvariant().Replace("/", "");
                 newArg = newArg.Replace("-", "");
                 newArg = newArg.Replace("\\", "");
                 // Hashtable.Add throws on a duplicate key, so passing the same switch twice in any
