@@ -165,7 +165,6 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
 				string bootloader = ConfigurationManager.AppSettings["WipeMcu"];
                 proc0.StartInfo.Arguments = bootloader;
 				proc0.Start();
-				// Error output is read alongside, so a full error pipe cannot stall the flasher.
 				var errTask0 = proc0.StandardError.ReadToEndAsync();
                 string output0 = proc0.StandardOutput.ReadToEnd();
                 string err0 = errTask0.Result;
@@ -205,7 +204,6 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 proc2.StartInfo.FileName = Path.Combine(proc2.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc2.StartInfo.Arguments = "ZeppelinAir start";
                 proc2.Start();
-                // Error output is read alongside, so a full error pipe cannot stall the flasher.
                 var errTask2 = proc2.StandardError.ReadToEndAsync();
                 string output2 = proc2.StandardOutput.ReadToEnd();
                 string err2 = errTask2.Result;

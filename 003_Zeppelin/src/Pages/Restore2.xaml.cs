@@ -112,7 +112,6 @@ namespace Zeppelin.Pages
 				string blackbox = ConfigurationManager.AppSettings["RecoverMcu"];
 				proc1.StartInfo.Arguments = blackbox;
 				proc1.Start();
-				// Error output is read alongside, so a full error pipe cannot stall the flasher.
 				var errTask1 = proc1.StandardError.ReadToEndAsync();
 				string output1 = proc1.StandardOutput.ReadToEnd();
 				string err1 = errTask1.Result;
@@ -151,7 +150,6 @@ namespace Zeppelin.Pages
 				string bcu = ConfigurationManager.AppSettings["RecoverBcu"];
                 proc1a.StartInfo.Arguments = bcu;
 				proc1a.Start();
-				// Error output is read alongside, so a full error pipe cannot stall the flasher.
 				var errTask1a = proc1a.StandardError.ReadToEndAsync();
 				
 				// Subscribed only for this step and removed afterwards. The new delegate in the
@@ -204,7 +202,6 @@ namespace Zeppelin.Pages
                 proc2.StartInfo.FileName = Path.Combine(proc2.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc2.StartInfo.Arguments = "ZeppelinAir start";
                 proc2.Start();
-                // Error output is read alongside, so a full error pipe cannot stall the flasher.
                 var errTask2 = proc2.StandardError.ReadToEndAsync();
                 string output2 = proc2.StandardOutput.ReadToEnd();
                 string err2 = errTask2.Result;
