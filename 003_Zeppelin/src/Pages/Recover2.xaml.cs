@@ -260,14 +260,14 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
 
 		/// <summary>
 		/// Runs on the UI thread after Wipe returns. It moves on only when the wipe passed, as Wipe
-		/// has already sent a failure to Error1. Navigation is skipped when the page is no longer
-		/// hosted.
+		/// has already sent its own failures to Error1; an exception that left Wipe goes to Error1
+		/// here. Navigation is skipped when the page is no longer hosted.
 		/// </summary>
 		void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (NavigationService != null && _wipePassed)
+			if (NavigationService != null && (_wipePassed || e.Error != null))
 			{
-				NavigationService.Source = new Uri("Pages\\Recover3.xaml", UriKind.Relative);
+				NavigationService.Source = new Uri(_wipePassed ? "Pages\\Recover3.xaml" : "Pages\\Error1.xaml", UriKind.Relative);
 			}
 		}
 
