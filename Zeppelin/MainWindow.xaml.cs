@@ -60,7 +60,6 @@ namespace Zeppelin
         /// </summary>
         private void frmContent_Navigated(object sender, NavigationEventArgs e)
         {
-            string imgName = "";
             int stepIndex = 0;
 
             if (frmContent.Source.ToString().Contains("Prepare1"))
@@ -99,11 +98,9 @@ namespace Zeppelin
                 stepIndex = 4;
             }
 
-            imgName = "sidebar-step-" + stepIndex.ToString() + ".png";
-
             BitmapImage bitmap = new BitmapImage();
             bitmap.BeginInit();
-            bitmap.UriSource = new Uri(@"resources\" + imgName, UriKind.RelativeOrAbsolute);
+            bitmap.UriSource = new Uri(@"resources\sidebar-step-" + stepIndex + ".png", UriKind.RelativeOrAbsolute);
             bitmap.EndInit();
 
             imgSidebar.Source = bitmap;
@@ -124,10 +121,10 @@ namespace Zeppelin
         /// Runs on a pool thread. Sparkle is built and the icons loaded here, while the profile
         /// update and loop start are marshalled to the UI thread.
         /// </summary>
-        private void SetupAppUpdate(object nullObject)
+        private void SetupAppUpdate(object state)
 		{
 			// get server url from AppUpdateServer object
-			Uri serverUrl = (new AppUpdateServer()).GetHttpWebRequest().RequestUri;
+			Uri serverUrl = new AppUpdateServer().GetHttpWebRequest().RequestUri;
 
 			// The appcast URL doubles as the system profile URL.
 			_sparkle = new Sparkle(serverUrl.AbsoluteUri)
@@ -211,7 +208,7 @@ namespace Zeppelin
 							{
 								ThreadPool.QueueUserWorkItem(ManualCheckForUpdateAsync);
 							}
-							catch (Exception ex)
+							catch (Exception)
 							{
 								// ignore error
 							}
@@ -273,44 +270,44 @@ namespace Zeppelin
 		/// Runs on a pool thread. Any exception is reported as the update server not being reached,
 		/// never as up to date.
 		/// </summary>
-		private void ManualCheckForUpdateAsync(object pass)
+		private void ManualCheckForUpdateAsync(object state)
 		{
-			NetSparkleAppCastItem form = new NetSparkleAppCastItem();
+			NetSparkleAppCastItem appCastItem = new NetSparkleAppCastItem();
 			Boolean updateState = false;
 
 			_ableToOpenWindow = false;
 
 			try
 			{
-				if (_sparkle.IsUpdateRequired(_sparkle.GetApplicationConfig(), out form, true))
+				if (_sparkle.IsUpdateRequired(_sparkle.GetApplicationConfig(), out appCastItem, true))
 				{
 					updateState = true;
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				form.NoInternetFound = true;
+				appCastItem.NoInternetFound = true;
 			}
 
 			// Always reports back, even after a failure, so _ableToOpenWindow gets reset.
-			ManualCheckForUpdateCompleted(updateState, form);
+			ManualCheckForUpdateCompleted(updateState, appCastItem);
 		}
 
-		private void ManualCheckForUpdateCompleted(Boolean updateState, NetSparkleAppCastItem form)
+		private void ManualCheckForUpdateCompleted(Boolean updateState, NetSparkleAppCastItem appCastItem)
 		{
 			this.Dispatcher.Invoke(new Action(() =>
 			{
 				if (updateState)
 				{
-					_sparkle.ShowUpdateNeededUI(form);
+					_sparkle.ShowUpdateNeededUI(appCastItem);
 				}
 				else
 				{
-					// With no update needed, form tells an offline failure apart from being up to
-					// date.
-					if (form.NoInternetFound)
+					// With no update needed, appCastItem tells an offline failure apart from being
+					// up to date.
+					if (appCastItem.NoInternetFound)
 					{
-						_sparkle.ShowInternetErrorUI(form.ErrorCode);
+						_sparkle.ShowInternetErrorUI(appCastItem.ErrorCode);
 					}
 					else
 					{

@@ -61,11 +61,11 @@ namespace Zeppelin.Dds
         /// <param name="row">The CDS table row.</param>
         public void RecoveryLoggerSerializeToFile(RecoveryLogger_CdsRow row)
         {
-            DateTime myDT = DateTime.UtcNow;
+            DateTime now = DateTime.UtcNow;
             // The time is UTC, not local. Month, day, hour, minute and second are padded to two
             // digits, and the hour runs 0 to 23. So 7 minutes past 9 in the evening gives
             // "21:07:..", while the year is written as it is.
-            row.recovery_time = String.Format("{0}-{1}-{2} {3}:{4}:{5}", myDT.Year, myDT.Month.ToString("00"), myDT.Day.ToString("00"), myDT.Hour.ToString("00"), myDT.Minute.ToString("00"), myDT.Second.ToString("00"));
+            row.recovery_time = String.Format("{0}-{1}-{2} {3}:{4}:{5}", now.Year, now.Month.ToString("00"), now.Day.ToString("00"), now.Hour.ToString("00"), now.Minute.ToString("00"), now.Second.ToString("00"));
             row.clientGUID = CdsClientManager.ClientGuid.ToString();
 
             // Serialise to file

@@ -151,28 +151,27 @@ namespace Zeppelin.Pages // ReSharper restore CheckNamespace
                 }
 				
 
-				Process proc0 = new Process();
+				Process proc1 = new Process();
                 Logger.Log("Starting Wipe Step 2");
 
-                proc0.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                proc0.StartInfo.UseShellExecute = false;
-                proc0.StartInfo.CreateNoWindow = true;
-                proc0.StartInfo.RedirectStandardOutput = true;
-                proc0.StartInfo.RedirectStandardError = true;
-                proc0.StartInfo.FileName = Path.Combine(proc0.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
+                proc1.StartInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                proc1.StartInfo.UseShellExecute = false;
+                proc1.StartInfo.CreateNoWindow = true;
+                proc1.StartInfo.RedirectStandardOutput = true;
+                proc1.StartInfo.RedirectStandardError = true;
+                proc1.StartInfo.FileName = Path.Combine(proc1.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
 				
 				// AppSettings yields null when the WipeMcu key is absent.
-				string bootloader = ConfigurationManager.AppSettings["WipeMcu"];
-                proc0.StartInfo.Arguments = bootloader;
-				proc0.Start();
-				var errTask0 = proc0.StandardError.ReadToEndAsync();
-                string output0 = proc0.StandardOutput.ReadToEnd();
-                string err0 = errTask0.Result;
-                proc0.WaitForExit();
-                Logger.Log("Output - " + output0);
-                Logger.Log("Errors - " + err0);
+                proc1.StartInfo.Arguments = ConfigurationManager.AppSettings["WipeMcu"];
+				proc1.Start();
+				var errTask1 = proc1.StandardError.ReadToEndAsync();
+                string output1 = proc1.StandardOutput.ReadToEnd();
+                string err1 = errTask1.Result;
+                proc1.WaitForExit();
+                Logger.Log("Output - " + output1);
+                Logger.Log("Errors - " + err1);
 
-                if (proc0.ExitCode != 0)
+                if (proc1.ExitCode != 0)
                 {
                     Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                     {

@@ -61,7 +61,7 @@ namespace Zeppelin.Pages
                 proc.StartInfo.CreateNoWindow = true;
                 proc.StartInfo.RedirectStandardOutput = true;
                 proc.StartInfo.RedirectStandardError = true;
-                proc.StartInfo.FileName = Path.Combine(proc.StartInfo.WorkingDirectory, "binn\\dfuFlasher.exe");
+                proc.StartInfo.FileName = Path.Combine(proc.StartInfo.WorkingDirectory, "binn\\DFUFlasher.exe");
                 proc.StartInfo.Arguments = "ZeppelinAir erase";
                 proc.Start();
                 // Error output is read alongside, so a full error pipe cannot stall the flasher.
@@ -75,7 +75,7 @@ namespace Zeppelin.Pages
 
                 if (proc.ExitCode != 0)
                 {
-                    Logger.Log(string.Format("Error - ZeppelinAir erase process Exit Code {0}", proc.ExitCode.ToString()));
+                    Logger.Log(string.Format("Error - ZeppelinAir erase process Exit Code {0}", proc.ExitCode));
                     // Invoke is synchronous, so the navigation has been requested before the
                     // return below runs.
                     Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
@@ -176,7 +176,7 @@ namespace Zeppelin.Pages
 					{
 						try
 						{
-							NavigationService.Source = new System.Uri("Pages\\Error2.xaml", System.UriKind.Relative);
+							NavigationService.Source = new Uri("Pages\\Error2.xaml", UriKind.Relative);
 						}
 						catch { }
 					}));
