@@ -316,7 +316,7 @@ namespace LogLib
         {
             var trace = new StackTrace();
             var frame = trace.GetFrame(4);
-            return string.Format(CultureInfo.InvariantCulture, "{0}.{1}", trace.GetFrame(4).GetMethod().DeclaringType.Name, frame.GetMethod().Name);
+            return string.Format(CultureInfo.InvariantCulture, "{0}.{1}", frame.GetMethod().DeclaringType.Name, frame.GetMethod().Name);
         }
     }
 }

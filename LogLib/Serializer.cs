@@ -74,11 +74,9 @@ namespace LogLib
             object result;
             using (Stream fs = File.Open(fileName, FileMode.Open))
             {
+                using (var encryptReader = new CryptoStream(fs, Des.CreateDecryptor(), CryptoStreamMode.Read))
                 {
-                    using (var encryptReader = new CryptoStream(fs, Des.CreateDecryptor(), CryptoStreamMode.Read))
-                    {
-                        result = BinaryFormatter.Deserialize(encryptReader);
-                    }
+                    result = BinaryFormatter.Deserialize(encryptReader);
                 }
             }
             return result;
