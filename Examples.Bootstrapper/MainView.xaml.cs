@@ -11,16 +11,16 @@ namespace Examples.Bootstrapper {
 
         public MainView(MainViewModel viewModel) {
             
-            EventHandler disabledClose = null;
+            EventHandler disableClose = null;
             EventHandler enableClose = null;
             this.InitializeComponent();
-            disabledClose = delegate(Object sender, EventArgs e) {
+            disableClose = delegate(Object sender, EventArgs e) {
                 this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(
                     delegate() {
                         WindowInteropHelper wndHelperM = new WindowInteropHelper(this);
                         NativeMethods.EnableMenuItem(NativeMethods.GetSystemMenu(wndHelperM.Handle, false), NativeMethods.SC_CLOSE, NativeMethods.MF_GRAYED);
                     }));
-                MainViewModel.DisableClose -= disabledClose;
+                MainViewModel.DisableClose -= disableClose;
             };
 
             enableClose = delegate(Object sender, EventArgs e) {
@@ -31,7 +31,7 @@ namespace Examples.Bootstrapper {
                     }));
                 MainViewModel.EnableClose -= enableClose;
             };
-            MainViewModel.DisableClose += disabledClose;
+            MainViewModel.DisableClose += disableClose;
             MainViewModel.EnableClose += enableClose;
             this.DataContext = viewModel;
         }

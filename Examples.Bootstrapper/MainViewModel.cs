@@ -102,7 +102,7 @@ namespace Examples.Bootstrapper
         
         public RelatedOperation DetectedScenario { get; set; }
         public Option Option { get; set; }
-        private PackageState AirPlayState { get; set; }
+        private PackageState RecoveryPackageState { get; set; }
         public BootstrapperApplication Bootstrapper { get; private set; }
 
         public Visibility Silent
@@ -460,7 +460,7 @@ namespace Examples.Bootstrapper
                     CloseEnabled = true;
                 }
                 else
-                    InstallSwitch(AirPlayState != PackageState.Present);
+                    InstallSwitch(RecoveryPackageState != PackageState.Present);
             }
         }
 
@@ -612,7 +612,7 @@ namespace Examples.Bootstrapper
             {
                 if (e.PackageId == "ZeppelinAirRecoveryUtilityXp")
                 {
-                    AirPlayState = e.State;
+                    RecoveryPackageState = e.State;
                     activateState = true;
                 }
             }
@@ -622,7 +622,7 @@ namespace Examples.Bootstrapper
                 {
                     if (e.PackageId == "ZeppelinAirRecoveryUtility")
                     {
-                        AirPlayState = e.State;
+                        RecoveryPackageState = e.State;
                         activateState = true;
                     }
                 }
@@ -630,7 +630,7 @@ namespace Examples.Bootstrapper
                 {
                     if (e.PackageId == "ZeppelinAirRecoveryUtilityx86")
                     {
-                        AirPlayState = e.State;
+                        RecoveryPackageState = e.State;
                         activateState = true;
                     }
                 }
@@ -698,13 +698,13 @@ namespace Examples.Bootstrapper
         /// </summary>
         private void OnApplicationHasClosed(object sender)
         {
-            bool s = true;
+            bool running = true;
 
             // Close is unlocked for the wait so the user is not stuck if the utility never exits.
             SetCloseButtonState(true);
 
-            while (s)
-                s = IsExeRunning();
+            while (running)
+                running = IsExeRunning();
 
             if (ApplicationHasClosedEvent != null)
                 ApplicationHasClosedEvent();
@@ -809,7 +809,7 @@ namespace Examples.Bootstrapper
         /// </summary>
         public static Win32Window CurrentWindow
         {
-            get { return (new Win32Window(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle)); }
+            get { return new Win32Window(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle); }
         }
 
         public Win32Window(IntPtr handle)
@@ -819,7 +819,7 @@ namespace Examples.Bootstrapper
 
         public IntPtr Handle
         {
-            get { return (_hwnd); }
+            get { return _hwnd; }
         }
     }
     #endregion
