@@ -34,9 +34,9 @@ namespace Zeppelin
 
         protected override void OnExit(ExitEventArgs e)
         {
-            CdsClientManager cci = CdsClientManager.Instance();
-            cci.Stop();
-            cci.PostUntilSuccessful(2, 3);
+            CdsClientManager client = CdsClientManager.Instance();
+            client.Stop();
+            client.PostUntilSuccessful(2, 3);
             base.OnExit(e);
         }
 
